@@ -42,7 +42,7 @@ namespace ElneBex
         private static extern int LookupPrivilegeValue(string host, string name, ref long pluid);
 
 
-        [DllImport("advapi32.dll")]
+        [DllImport("advapi32.dll", SetLastError = true)]
         private static extern bool AdjustTokenPrivileges(int htok, bool disall, ref TokPriv1Luid newst, int len, int prev, int relen);
 
         [DllImport("user32.dll")]
@@ -53,6 +53,9 @@ namespace ElneBex
 
         [DllImport("kernel32.dll")]
         public static extern int GetLastError();
+
+        [DllImport("kernel32.dll")]
+        private static extern bool CloseHandle(int hObject);
         #endregion
 
         /// <summary>
@@ -74,11 +77,12 @@ namespace ElneBex
             //获取关机特权的本地唯一标识符LUID
             LookupPrivilegeValue(null, "SeShutdownPrivilege", ref tp.Luid);
             // AdjustTokenPrivileges can return true without enabling the privilege, so its result
-            // is ignored and the last error is checked instead.
+            // is ignored and the last error that the runtime saved for it is checked instead.
             AdjustTokenPrivileges(htok, false, ref tp, 0, 0, 0);
+            CloseHandle(htok);
             // A nonzero last error, including the not-all-assigned case, means shutdown rights
             // were not granted, so no exit is attempted.
-            if (GetLastError() != 0) return false;
+            if (Marshal.GetLastWin32Error() != 0) return false;
             //按指定类型退出系统
             if (ExitWindowsEx(eixtWindowsType, 0) == 0) return false;
             return true;

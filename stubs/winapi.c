@@ -1,23 +1,24 @@
 /* Stand-in for the Windows calls that src/ExitWindows.cs imports from advapi32, user32 and
    kernel32, so ElneBex runs under Mono off Windows. It answers as Windows would, but nothing is
-   shut down: ExitWindowsEx only reports and keeps the flags it was asked for. */
+   shut down: ExitWindowsEx only reports and keeps the flags it was asked for. The last error is
+   errno, which Mono saves for Marshal.GetLastWin32Error under SetLastError = true. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <strings.h>
+#include <errno.h>
 
 #define SHUTDOWN_LUID 19
-static __thread int last_error;
 static int exit_flags = -1;
 
 #pragma pack(push, 1)
 struct TokPriv1Luid { int Count; long long Luid; int Attr; };
 #pragma pack(pop)
 
-static int fail(int error) { last_error = error; return 0; }
+static int fail(int error) { errno = error; return 0; }
 
 int GetCurrentProcess(void) { return -1; }
 
-int GetLastError(void) { return last_error; }
+int GetLastError(void) { return errno; }
 
 int OpenProcessToken(int process, int access, int *token)
 {
@@ -36,9 +37,11 @@ int LookupPrivilegeValue(const char *host, const char *name, long long *luid)
 int AdjustTokenPrivileges(int token, int disableAll, struct TokPriv1Luid *state, int len, int prev, int retLen)
 {
     int held = state->Luid == SHUTDOWN_LUID && !getenv("ELNEBEX_NO_SHUTDOWN_PRIVILEGE");
-    last_error = held ? 0 : 1300; /* ERROR_NOT_ALL_ASSIGNED */
+    errno = held ? 0 : 1300; /* ERROR_NOT_ALL_ASSIGNED */
     return 1;
 }
+
+int CloseHandle(int handle) { return handle == 4 ? 1 : fail(6); }
 
 int ExitWindowsEx(int flags, int reserved)
 {
