@@ -8,6 +8,7 @@
 #include <errno.h>
 
 #define SHUTDOWN_LUID 19
+#define TOKEN_HANDLE 4
 static int exit_flags = -1;
 
 #pragma pack(push, 1)
@@ -23,7 +24,7 @@ int GetLastError(void) { return errno; }
 int OpenProcessToken(int process, int access, int *token)
 {
     if (process != -1) return fail(6); /* ERROR_INVALID_HANDLE */
-    *token = 4;
+    *token = TOKEN_HANDLE;
     return 1;
 }
 
@@ -41,7 +42,7 @@ int AdjustTokenPrivileges(int token, int disableAll, struct TokPriv1Luid *state,
     return 1;
 }
 
-int CloseHandle(int handle) { return handle == 4 ? 1 : fail(6); }
+int CloseHandle(int handle) { return handle == TOKEN_HANDLE ? 1 : fail(6); }
 
 int ExitWindowsEx(int flags, int reserved)
 {
